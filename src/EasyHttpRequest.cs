@@ -89,10 +89,9 @@ namespace EasyHTTP
                 builder.Port = (int)port;
                 builder.UserName = userName;
                 builder.Password = password;
+                return builder.Uri.AbsoluteUri;
             }
             catch { return ""; }
-
-            return builder.Uri.AbsoluteUri;
         }
 
         /// <summary>

@@ -29,6 +29,7 @@ namespace EasyHTTP.Tests
             EasyHttpRequest request = new EasyHttpRequest();
             Assert.Equal("http://u:p@example.com:8080/a%20b", request.BuildUri("example.com", "/a b", 8080.9, "u", "p"));
             Assert.Equal("", request.BuildUri("example.com", "/x", 70000, "", ""));
+            Assert.Equal("", request.BuildUri("", "/x", 80, "", ""));
         }
 
         [Fact]
